@@ -1,0 +1,8 @@
+/*
+ * Empty MonoBehaviour; attaching it adds no fields or behaviour.
+ */
+using UnityEngine;
+
+public class UIHelp:MonoBehaviour {
+
+}
