@@ -13,7 +13,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using Battles;
 
 public class ImageWWWTest : MonoBehaviour {
 
@@ -152,11 +151,12 @@ public class ImageWWWTest : MonoBehaviour {
             var text2d = new Texture2D(128, 128);         //这里的图片大小没有太大影响
             text2d.LoadImage(bytes);
             LoopImageADS(text2d);
-            // Only successful downloads are counted, and the coroutine ends early once the count
-            // reaches ImageCount.
+            // Only successful downloads are counted; once the count reaches ImageCount the images
+            // start cycling and the coroutine ends early.
             CurrentImageDown += 1;
             if (CurrentImageDown == ImageCount)
             {
+                isLoopShow = true;
                 yield break;
             }
             isLoopShow = false;
