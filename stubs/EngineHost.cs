@@ -340,7 +340,6 @@ namespace UnityEngine
             {
                 var cc = (Component)Activator.CreateInstance(c.GetType(), true);
                 cc.gameObject = go;
-                cc.name = go.name;
                 go.components.Add(cc);
                 map[c] = cc;
             }

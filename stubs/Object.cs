@@ -14,7 +14,7 @@ namespace UnityEngine
         static int serials;
         [NonSerialized] internal readonly int serial = ++serials;
         [NonSerialized] string objectName = "";
-        public string name { get { return objectName; } set { objectName = value; } }
+        public virtual string name { get { return objectName; } set { objectName = value; } }
 
         static bool IsNull(Object o) { return o is null || o.destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -94,7 +94,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (!isAsset && !EngineHost.loading)
             {
@@ -109,6 +108,7 @@ namespace UnityEngine
     {
         [NonSerialized] GameObject owner;
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
+        public override string name { get { return owner.name; } set { owner.name = value; } }
         public Transform transform { get { return owner.transform; } }
         public string tag { get { return owner.tag; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
