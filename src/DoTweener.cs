@@ -20,7 +20,7 @@ public class DoTweener : MonoBehaviour
 
     void Awake()
     {
-        factor = Mathf.Clamp((Alpha - from) / (to - from), 0f, 1f);
+        factor = Mathf.Clamp((Tint.a - from) / (to - from), 0f, 1f);
     }
 
     public void PlayForward()
@@ -40,7 +40,9 @@ public class DoTweener : MonoBehaviour
             return;
         }
         factor = Mathf.Clamp(factor + direction * Time.deltaTime / duration, 0f, 1f);
-        Alpha = Mathf.Lerp(from, to, factor);
+        Color color = Tint;
+        color.a = Mathf.Lerp(from, to, factor);
+        Tint = color;
         if (factor == (direction > 0 ? 1f : 0f))
         {
             direction = 0;
@@ -51,15 +53,9 @@ public class DoTweener : MonoBehaviour
         }
     }
 
-    protected virtual float Alpha
+    protected virtual Color Tint
     {
-        get { return GetComponent<Graphic>().color.a; }
-        set
-        {
-            Graphic graphic = GetComponent<Graphic>();
-            Color color = graphic.color;
-            color.a = value;
-            graphic.color = color;
-        }
+        get { return GetComponent<Graphic>().color; }
+        set { GetComponent<Graphic>().color = value; }
     }
 }

@@ -5,15 +5,9 @@ using UnityEngine;
 
 public class HCTweenSpriteAlpha : DoTweener
 {
-    protected override float Alpha
+    protected override Color Tint
     {
-        get { return GetComponent<SpriteRenderer>().color.a; }
-        set
-        {
-            SpriteRenderer sprite = GetComponent<SpriteRenderer>();
-            Color color = sprite.color;
-            color.a = value;
-            sprite.color = color;
-        }
+        get { return GetComponent<SpriteRenderer>().color; }
+        set { GetComponent<SpriteRenderer>().color = value; }
     }
 }

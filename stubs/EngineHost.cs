@@ -26,7 +26,6 @@ namespace UnityEngine
 
         /// <summary>Every exception a script threw; the loop logs it and goes on, as Unity does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        public static int frameCount { get; private set; }
 
         internal class Pending { public MonoBehaviour target; public string method; public float at; }
         internal class SceneOperation : AsyncOperation { public string scene; }
@@ -61,7 +60,7 @@ namespace UnityEngine
             roots.Clear(); components.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
             nextFrame.Clear(); sceneLoads.Clear(); contacts.Clear(); Exceptions.Clear();
             DG.Tweening.DOTween.tweens.Clear();
-            Time.timeScale = 1f; Time.time = 0f; frameCount = 0;
+            Time.timeScale = 1f; Time.time = 0f;
             Input.held = Input.wasHeld = false;
             GUILayout.labels.Clear();
         }
@@ -82,7 +81,6 @@ namespace UnityEngine
         /// GUI and image effects, end of frame, destruction and a pending scene switch.</summary>
         public static void Step()
         {
-            frameCount++;
             Time.deltaTime = Time.frameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.NewFrame();
@@ -272,7 +270,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method on every script of the object, as SendMessage does.</summary>
-        public static void SendMessage(GameObject go, string method, params object[] args)
+        internal static void SendMessage(GameObject go, string method, params object[] args)
         {
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
                 if (mb && mb.isActiveAndEnabled) Call(mb, method, args);

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return $"({x:F2}, {y:F2})"; }
     }
 
     public struct Vector3
@@ -55,7 +54,6 @@ namespace UnityEngine
                 : (na * (float)Math.Sin((1 - t) * omega) + nb * (float)Math.Sin(t * omega)) * (1 / (float)Math.Sin(omega));
             return dir * (la + (lb - la) * t);
         }
-        public override string ToString() { return $"({x:F2}, {y:F2}, {z:F2})"; }
     }
 
     public struct Quaternion
@@ -121,7 +119,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public override string ToString() { return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})"; }
     }
 
     public struct Rect

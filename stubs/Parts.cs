@@ -86,7 +86,6 @@ namespace UnityEngine
         public int positionCount;
         [NonSerialized] Vector3[] positions = new Vector3[0];
         public void SetPositions(Vector3[] points) { positions = points.ToArray(); positionCount = points.Length; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class AnimationEvent
