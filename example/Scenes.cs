@@ -44,11 +44,10 @@ public static class Scenes
         return t;
     }
 
-    static Image Picture(GameObject go, float alpha = 1, string sprite = null)
+    static Image Picture(GameObject go, float alpha = 1)
     {
         var image = go.AddComponent<Image>();
         image.color = Alpha(alpha);
-        if (sprite != null) image.sprite = Blank(sprite);
         return image;
     }
 

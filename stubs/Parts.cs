@@ -84,8 +84,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public int positionCount;
-        [NonSerialized] Vector3[] positions = new Vector3[0];
-        public void SetPositions(Vector3[] points) { positions = points.ToArray(); positionCount = points.Length; }
+        public void SetPositions(Vector3[] points) { positionCount = points.Length; }
     }
 
     public class AnimationEvent
@@ -104,7 +103,7 @@ namespace UnityEngine
     /// <summary>Legacy Animation: plays clips by name; only the state is kept.</summary>
     public class Animation : Behaviour
     {
-        public List<AnimationClip> clips = new List<AnimationClip>();
+        List<AnimationClip> clips = new List<AnimationClip>();
         public string playing;
         public void AddClip(AnimationClip clip, string newName) { clip.name = newName; clips.Add(clip); }
         public AnimationClip GetClip(string clipName) { return clips.FirstOrDefault(c => c.name == clipName); }
