@@ -136,6 +136,7 @@ namespace UnityEngine
             {
                 b.awoken = true;
                 Call(b, "Awake");
+                if (b is MonoBehaviour) Call(b, "OnApplicationPause", false);
             }
             if (b.enabled && !b.enableCalled && b.gameObject.activeInHierarchy && !b.destroyed)
             {

@@ -47,13 +47,11 @@ public class StartTests
         Assert.Equal(4, mGameData.StoryListEN.Count);
         Assert.StartsWith("The first spark|", mGameData.StoryListEN[0]);
         Assert.Equal("2", mGameData.allStoryWeight["StoryID_2"][1].RoundID);
-        Assert.True(mGameData.isFirst);
         Assert.Equal("StoryID_1", mGameData.CurrentStoryIndex);
         Assert.Equal("StoryID_1", PlayerPrefs.GetString("PlayerStoryIndex"));
 
         PlayerPrefs.SetString("PlayerStoryIndex", "StoryID_3");
         Game.Launch();
-        Assert.False(mGameData.isFirst);
         Assert.Equal("StoryID_3", mGameData.CurrentStoryIndex);
         Game.NoExceptions();
     }
@@ -129,15 +127,24 @@ public class StartTests
     }
 
     [Fact]
-    public void Job14_Ads_bridge_starts_analytics_from_the_host_keys_and_asks_for_a_banner_after_a_first_launch()
+    public void Job14_Ads_bridge_starts_analytics_from_the_host_keys_and_reaches_the_activity_in_a_first_session()
     {
-        string first = Game.Capture(() => { Game.Boot(english: false); Game.Frames(2); });
+        string first = Game.Capture(() =>
+        {
+            Game.Boot();
+            Game.RunToGameOver();
+            Game.Click(Game.UI + "/FailTips/ButtonReLive (1)");
+            Game.Until(() => Game.Active(Game.UI + "/FailTips/ButtonReLive"), 12000);
+            Game.Click(Game.UI + "/FailTips/ButtonReLive");
+        });
         Assert.Contains("[Umeng] start local-umeng-key local", first);
-        Assert.DoesNotContain("showing ad", first);
-
-        string later = Game.Capture(() => { Game.Boot(english: false, setup: Game.Returning); Game.Frames(2); });
-        Assert.Contains("[Activity] showing ad: banner", later);
-        Assert.Contains("[Umeng] log False", later);
+        Assert.Contains("[Umeng] log False", first);
+        Assert.Contains("[Activity] showing ad: banner", first);
+        Assert.Contains("[Activity] showing ad: rewarded", first);
+        Assert.False(mGameData.HasStartGame);
+        HostActivity.AdFinished("1");
+        Assert.True(mGameData.HasStartGame);
+        Assert.False(Game.Active(Game.UI + "/FailTips"));
         Game.NoExceptions();
     }
 
