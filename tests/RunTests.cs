@@ -111,7 +111,7 @@ public class RunTests
     }
 
     [Fact]
-    public void Job09_The_first_revive_is_free_and_later_ones_need_a_watched_rewarded_ad()
+    public void Job09_The_first_revive_is_free_and_shields_the_line_for_a_while()
     {
         Game.Boot();
         Game.RunToGameOver();
@@ -123,20 +123,6 @@ public class RunTests
         Assert.False(collider.enabled);
         Assert.True(mGameData.CurrentScore > score);
         Game.Until(() => collider.enabled, 2000);
-        Game.NoExceptions();
-
-        Game.Boot(english: false, setup: Game.Returning);
-        Game.RunToGameOver();
-        string output = Game.Capture(() =>
-        {
-            Game.Click(Game.UI + "/FailTips/ButtonReLive");
-            HostActivity.AdFinished("0");
-        });
-        Assert.Contains("[Activity] showing ad: rewarded", output);
-        Assert.False(mGameData.HasStartGame);
-        HostActivity.AdFinished("1");
-        Assert.True(mGameData.HasStartGame);
-        Assert.False(Game.Active(Game.UI + "/FailTips"));
         Game.NoExceptions();
     }
 

@@ -136,6 +136,7 @@ public class StartTests
             Game.Click(Game.UI + "/FailTips/ButtonReLive (1)");
             Game.Until(() => Game.Active(Game.UI + "/FailTips/ButtonReLive"), 12000);
             Game.Click(Game.UI + "/FailTips/ButtonReLive");
+            HostActivity.AdFinished("0");
         });
         Assert.Contains("[Umeng] start local-umeng-key local", first);
         Assert.Contains("[Umeng] log False", first);
