@@ -1,8 +1,8 @@
 /*
  * Draws the first Renderer found under targetObject into a 512x512 temporary texture before the
  * main camera's opaque forward pass, and uses that texture as this object's main texture. OnEnable
- * builds and attaches the command buffer, and OnDisable removes it, clears it and releases the
- * texture, so the two calls must pair.
+ * builds and attaches the command buffer, and OnDisable removes, clears and releases it, then
+ * releases the texture, so the two calls must pair.
  */
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -36,6 +36,7 @@ public class CameraAlpha : MonoBehaviour
     {
         Camera.main.RemoveCommandBuffer(CameraEvent.BeforeForwardOpaque, commandBuffer);
         commandBuffer.Clear();
+        commandBuffer.Release();
         RenderTexture.ReleaseTemporary(renderTexture);
     }
 }

@@ -186,32 +186,32 @@ public class ColorSpawn : MonoBehaviour
         // follows the set.
         LineList[0].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[1].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[1].startColor, x => LineList[1].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[1].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[2].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[2].startColor, x => LineList[2].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[2].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[3].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[3].startColor, x => LineList[3].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[3].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[4].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[4].startColor, x => LineList[4].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[4].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[5].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[5].startColor, x => LineList[5].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[5].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[6].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[6].startColor, x => LineList[6].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[6].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[7].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[7].startColor, x => LineList[7].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[7].endColor = new Color(0, 0, 0, 0);
 
-        DOTween.To(() => LineList[0].startColor, x => LineList[8].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[8].startColor, x => LineList[8].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
 
         LineList[8].endColor = new Color(0, 0, 0, 0);
         
-        DOTween.To(() => LineList[0].startColor, x => LineList[9].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
+        DOTween.To(() => LineList[9].startColor, x => LineList[9].startColor = x, _color[3], ChangeSpeed).SetEase(Ease.OutSine);
         LineList[9].endColor = new Color(0, 0, 0, 0);
    
         SignText.color = _color[0];

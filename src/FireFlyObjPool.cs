@@ -50,10 +50,11 @@ public class FireFlyObjPool : MonoBehaviour {
     public void resetPoolInEnd()
     {
 
-        // Only idle fireflies are parked; any still in flight are left as they are.
+        // Fireflies still in flight are parked, so none reaches a target of the ended round; idle
+        // ones are parked already.
         for (int i = 0; i < fireFlyobjs.Count; i++)
         {
-            if (fireFlyobjs[i].IsAssemble)
+            if (!fireFlyobjs[i].IsAssemble)
             {
                 fireFlyobjs[i].ReSetState();
             }

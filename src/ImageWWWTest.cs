@@ -2,9 +2,10 @@
  * Fetches a JSON array from an ad server, where each entry gives an image URL under "a" and a
  * store URL under "b", and queues the image URLs. Update takes at most one queued URL per frame
  * and starts a download coroutine for it. Each finished download becomes a sprite that is shown at
- * once and added to SpriteList. While isLoopShow is set and sprites exist, Update cycles the shown
- * sprite, and a tap opens the store URL at CurrentLoopIndex. A failed list request is scheduled
- * again with a delay of 3, while a failed image download is only logged.
+ * once and added to SpriteList, its store URL to SpriteStoreUrls. While isLoopShow is set and
+ * sprites exist, Update cycles the shown sprite, and a tap opens the shown sprite's store URL. A
+ * failed list request is scheduled again with a delay of 3, while a failed image download is only
+ * logged.
  */
 using System;
 using System.Collections;
@@ -26,6 +27,7 @@ public class ImageWWWTest : MonoBehaviour {
     List<Sprite> SpriteList = new List<Sprite>();
     List<string> appstreUrls = new List<string>();
     List<string> ImagesUrls = new List<string>();
+    List<string> SpriteStoreUrls = new List<string>();
     Queue < string > ImageQueue = new Queue<string>();
     private bool requestSuccess = false;
     private bool isLoopShow = false;
@@ -38,11 +40,13 @@ public class ImageWWWTest : MonoBehaviour {
         
         btn = this.GetComponent<Button>();
         mimage = this.GetComponent<Image>();
-        // The URL is read when the tap happens, so it follows whatever CurrentLoopIndex holds at
-        // that moment.
+        // The URL is read when the tap happens, so it follows the sprite shown at that moment; a
+        // tap before any ad image is shown opens nothing.
         btn.onClick.AddListener(() =>
         {
-            Application.OpenURL(appstreUrls[CurrentLoopIndex]);
+            int shown = SpriteList.IndexOf(mimage.sprite);
+            if (shown >= 0)
+                Application.OpenURL(SpriteStoreUrls[shown]);
         });
     }
 
@@ -98,6 +102,7 @@ public class ImageWWWTest : MonoBehaviour {
         appstreUrls.Clear();
         ImagesUrls.Clear();
         SpriteList.Clear();
+        SpriteStoreUrls.Clear();
         ImageCount = 0;
         CurrentImageDown = 0;
         www = UnityWebRequest.Get("https://ads.example/ad_info?gameId=GAME_ID");
@@ -151,6 +156,8 @@ public class ImageWWWTest : MonoBehaviour {
             var text2d = new Texture2D(128, 128);         //这里的图片大小没有太大影响
             text2d.LoadImage(bytes);
             LoopImageADS(text2d);
+            // Downloads may finish out of order or fail, so each sprite keeps its own store URL.
+            SpriteStoreUrls.Add(appstreUrls[ImagesUrls.IndexOf(Url)]);
             // Only successful downloads are counted; once the count reaches ImageCount the images
             // start cycling and the coroutine ends early.
             CurrentImageDown += 1;
@@ -165,9 +172,8 @@ public class ImageWWWTest : MonoBehaviour {
     int CurrentLoopIndex = 0;
     private void LoopImageADS(Texture2D texture2D)
     {
-        // Only the 128x128 region at the origin is used, with a bottom-left pivot and 0.01 pixels
-        // per unit.
-        Sprite spr = Sprite.Create(texture2D, new Rect(0, 0, 128, 128), Vector2.zero, 0.01f);
+        // The whole image is used, with a bottom-left pivot and 0.01 pixels per unit.
+        Sprite spr = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), Vector2.zero, 0.01f);
         mimage.sprite = spr;
         SpriteList.Add(spr);
     }

@@ -57,6 +57,8 @@ public class LoadingScene : MonoBehaviour
                 SetLoadingPercentage(displayProgress);
                 yield return new WaitForEndOfFrame();
             }
+            // Waits a frame when the progress has not moved, so the load can go on.
+            yield return null;
         }
 
         toProgress = 100;

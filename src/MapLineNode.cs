@@ -433,7 +433,7 @@ public class MapLineNode : MonoBehaviour
                 }
                 else
                 {
-                    if (RotateCount >= 0.2)
+                    if (RotateCount >= -0.2)
                     {
                         RotateFrequency += 1;
                         RotateCount = 0;

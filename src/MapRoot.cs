@@ -512,6 +512,8 @@ public class MapRoot : MonoBehaviour
 		// All placement state returns to zero before CreateCycles, which depends on mOffset_X
 		// starting at 0.
 		SpawnCountTime = 2f;
+		isinRest = false;
+		RestTimes = 3;
 		mcycleNum = 0;
 		mOffset_X = 0f;
 		TotalCyclePos = 0f;

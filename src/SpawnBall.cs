@@ -87,11 +87,11 @@ public class SpawnBall : MonoBehaviour
                 // Only new instances get the color here; reused balls keep the color from earlier
                 // ColorBall fades.
                 mBall.ColorSp(TargrtColor);
+                MovingBallPool.Add(mBall);
             }
             // Clears the flag at once so a later lookup in the same Spawn pass cannot return this
             // ball again.
             mBall.IsDestory = false;
-            MovingBallPool.Add(mBall);
             return mBall;
         }
         else
@@ -105,10 +105,10 @@ public class SpawnBall : MonoBehaviour
                 BallInstan.transform.localScale = Vector3.one;
                 mBall = BallInstan.GetComponent<NormalBall>();
                 mBall.ColorSp(TargrtColor);
+                BallPool.Add(mBall);
             }
 
             mBall.IsDestory = false;
-            BallPool.Add(mBall);
             return mBall;
         }
     }

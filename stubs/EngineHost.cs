@@ -109,7 +109,10 @@ namespace UnityEngine
             ResumeCoroutines(true);
             foreach (var o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
-            foreach (var op in sceneLoads.Where(o => o.allowSceneActivation).ToList())
+            // A scene loads in the background a quarter of the way a frame; with activation held its
+            // progress stops at 0.9, as the engine's does.
+            foreach (var op in sceneLoads) op.progress = Math.Min(0.9f, op.progress + 0.25f);
+            foreach (var op in sceneLoads.Where(o => o.allowSceneActivation && o.progress >= 0.9f).ToList())
             {
                 sceneLoads.Remove(op);
                 LoadScene(op.scene);

@@ -20,8 +20,18 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public byte[] bytes { get; private set; }
-        public Texture2D(int width, int height) { }
-        public bool LoadImage(byte[] data) { bytes = data; return data != null && data.Length > 0; }
+        public int width { get; private set; }
+        public int height { get; private set; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        /// <summary>Takes a PNG's size from its header; other data is refused.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
+            bytes = data;
+            width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+            height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            return true;
+        }
     }
 
     public enum RenderTextureFormat { ARGB32 }
@@ -48,6 +58,8 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
+            if (rect.x < 0 || rect.y < 0 || rect.x + rect.width > texture.width || rect.y + rect.height > texture.height)
+                throw new ArgumentException("Could not create sprite: the rect lies outside the " + texture.width + "x" + texture.height + " texture.");
             return new Sprite { texture = texture, name = texture.name };
         }
     }
@@ -261,5 +273,6 @@ namespace UnityEngine.Rendering
         public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor) { commands.Add("ClearRenderTarget"); }
         public void DrawRenderer(Renderer renderer, Material material) { commands.Add("DrawRenderer"); }
         public void Clear() { commands.Clear(); }
+        public void Release() { commands.Clear(); }
     }
 }

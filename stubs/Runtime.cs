@@ -160,7 +160,7 @@ namespace UnityEngine.SceneManagement
     {
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            var op = new EngineHost.SceneOperation { scene = sceneName, progress = 0.9f };
+            var op = new EngineHost.SceneOperation { scene = sceneName };
             EngineHost.sceneLoads.Add(op);
             return op;
         }

@@ -185,12 +185,13 @@ public class ComponentTests
         Assert.True(ball.IsDestory);
         Assert.False(moving.IsDestory);
 
-        int balls = spawn.BallPool.Distinct().Count();
+        int[] pools = { spawn.BallPool.Count, spawn.MovingBallPool.Count };
         spawn.HideAllBall();
         Assert.Equal(new Vector3(15, 15, 0), moving.transform.position);
         Assert.True(moving.IsDestory);
-        spawn.Spawn(group.Take(1).ToList(), 0, line1, new[] { display, line1, line2 });
-        Assert.Equal(balls, spawn.BallPool.Distinct().Count());
+        // Reused balls stay in their pools once.
+        spawn.Spawn(group, 0, line1, new[] { display, line1, line2 });
+        Assert.Equal(pools, new[] { spawn.BallPool.Count, spawn.MovingBallPool.Count });
         Assert.Equal(new Vector3(10, 6, 0), ball.transform.position);
         Assert.False(ball.IsDestory);
         Game.NoExceptions();

@@ -129,9 +129,15 @@ public class RunTests
     [Fact]
     public void Job10_Restart_resets_the_map_and_shows_the_start_screen_with_an_ad()
     {
-        Game.Boot(english: false, setup: Game.Returning);
-        Game.RunToGameOver();
+        Game.Boot(english: false, setup: Game.Returning, seed: 4);
+        Game.StartRun();
+        Game.Until(() => !mGameData.HasStartGame, 12000);
+        Game.Frames(32);
+        // A quick restart finds fireflies still flying to the lines; they are parked with the rest.
+        var fireflies = Game.Find("MapRoot/MapLineNode/FireFlyPool").gameObject.GetComponentsInChildren<FireFlyObj>();
+        Assert.Contains(fireflies, f => !f.IsAssemble);
         string output = Game.Capture(() => Game.Click(Game.UI + "/FailTips/BtnGroup/Button (0)"));
+        Assert.All(fireflies, f => Assert.True(f.IsAssemble));
         Assert.Matches(@"showing ad: (interstitial|rewarded)", output);
         Assert.True(Game.Active(Game.UI + "/StartScene"));
         Assert.Equal(new Vector3(0, 6, 0), Game.Lines.transform.localPosition);

@@ -17,7 +17,8 @@ public class StartTests
         PlayerPrefs.DeleteAll();
         EngineHost.LoadScene("Loading");
         var slider = Game.Get<Slider>("Canvas/Slider");
-        Game.Frames(49);
+        // The load reports its progress over frames; waiting on it must not freeze the frame loop.
+        Assert.True(System.Threading.Tasks.Task.Run(() => Game.Frames(50)).Wait(20000), "the loading froze the frame loop");
         Assert.Equal(0.5f, slider.value, 3);
         Game.Until(() => slider.value >= 1f, 60);
         Game.Frames(20);

@@ -113,9 +113,17 @@ public class UiTests
             Assert.Equal(new[] { "/ad_info", "/ad1.png", "/ad2.png" }, server.Paths.OrderBy(p => p));
             var second = image.sprite.texture.bytes;
             Assert.Equal(File.ReadAllBytes(Path.Combine(server.Folder, "ad2.png")), second);
-            Assert.Contains("[OpenURL] https://store.example/app/one", Game.Capture(() => Game.Click(Game.UI + "/PushADSImage")));
+            Assert.Contains("[OpenURL] https://store.example/app/two", Game.Capture(() => Game.Click(Game.UI + "/PushADSImage")));
             Game.Frames(121);
-            Assert.NotEqual(second, image.sprite.texture.bytes);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(server.Folder, "ad1.png")), image.sprite.texture.bytes);
+            Assert.Contains("[OpenURL] https://store.example/app/one", Game.Capture(() => Game.Click(Game.UI + "/PushADSImage")));
+            Game.NoExceptions();
+
+            // With the first image missing, the one shown still opens its own store page.
+            using var partial = new AdServer("/ad1.png");
+            Environment.SetEnvironmentVariable("AD_HOST_MAP", "ads.example=" + partial.Url);
+            Game.Boot(english: false, setup: Game.Returning);
+            Game.Frames(3);
             Assert.Contains("[OpenURL] https://store.example/app/two", Game.Capture(() => Game.Click(Game.UI + "/PushADSImage")));
             Game.NoExceptions();
         }
@@ -124,8 +132,10 @@ public class UiTests
             Environment.SetEnvironmentVariable("AD_HOST_MAP", null);
         }
 
-        string output = Game.Capture(() => { Game.Boot(english: false, setup: Game.Returning); Game.Frames(178); });
+        string output = Game.Capture(() => { Game.Boot(english: false, setup: Game.Returning); Game.Frames(178); Game.Click(Game.UI + "/PushADSImage"); });
         Assert.Single(output.Split('\n'), l => l.StartsWith("[Error] 网络请求失败"));
+        Assert.DoesNotContain("[OpenURL]", output);
+        Assert.DoesNotContain("[Exception]", output);
         output = Game.Capture(() => Game.Frames(4));
         Assert.Contains("[Error] 网络请求失败 Cannot resolve destination host", output);
     }
@@ -137,9 +147,11 @@ public class UiTests
         public readonly string Url;
         public readonly string Folder;
         public readonly System.Collections.Concurrent.ConcurrentBag<string> Paths = new System.Collections.Concurrent.ConcurrentBag<string>();
+        readonly string[] missing;
 
-        public AdServer()
+        public AdServer(params string[] missing)
         {
+            this.missing = missing;
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!Directory.Exists(Path.Combine(dir.FullName, "stubs", "ad_server"))) dir = dir.Parent;
             Folder = Path.Combine(dir.FullName, "stubs", "ad_server");
@@ -162,7 +174,7 @@ public class UiTests
                 catch (Exception) { return; }
                 Paths.Add(context.Request.Url.AbsolutePath);
                 var file = Path.Combine(Folder, context.Request.Url.AbsolutePath.TrimStart('/'));
-                if (File.Exists(file))
+                if (File.Exists(file) && !missing.Contains(context.Request.Url.AbsolutePath))
                 {
                     var bytes = File.ReadAllBytes(file);
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
