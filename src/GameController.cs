@@ -43,7 +43,7 @@ public class GameController : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        Application.targetFrameRate = CProj.TimeHelper.GameIndex;
+        Application.targetFrameRate = CProj.TimeHelper.FrameRate;
         // Turning vSync off lets targetFrameRate take effect; Unity ignores it while vSync is on.
         QualitySettings.vSyncCount = 0;
         eventManager = gameObject.GetComponent<CommonFlowEventMonitor>();
@@ -88,7 +88,7 @@ public class GameController : MonoBehaviour
     void OnLocalLoop()
     {
 
-        mLogicScheduler.OnLoginLoop(mLogicLoopIndex);
+        mLogicScheduler.OnLogicLoop(mLogicLoopIndex);
     }
 
  

@@ -248,16 +248,16 @@ public class RunTests
 
         var order = new System.Collections.Generic.List<string>();
         var scheduler = new CProj.LogicScheduler();
-        scheduler.OnLoginLoop(10);
+        scheduler.OnLogicLoop(10);
         scheduler.Schedule(() => order.Add("b"), 0.5f);
         scheduler.Schedule(() => { order.Add("a"); scheduler.Schedule(() => order.Add("now"), 0); }, 0.1f);
         scheduler.Schedule(() => order.Add("c"), 0.5f, string.Empty);
-        scheduler.OnLoginLoop(15);
+        scheduler.OnLogicLoop(15);
         Assert.Empty(order);
-        scheduler.OnLoginLoop(16);
+        scheduler.OnLogicLoop(16);
         Assert.Equal(new[] { "a", "now" }, order);
-        scheduler.OnLoginLoop(40);
-        scheduler.OnLoginLoop(41);
+        scheduler.OnLogicLoop(40);
+        scheduler.OnLogicLoop(41);
         Assert.Equal(new[] { "a", "now", "b", "c" }, order);
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Runs delayed actions on the logic loop: Schedule turns a delay in seconds into a loop index
- * (TimeHelper.GameIndex indexes per second) counted from the index last seen, and OnLoginLoop runs
+ * (TimeHelper.FrameRate indexes per second) counted from the index last seen, and OnLogicLoop runs
  * every action that has come due, once each, in the order scheduled. An action may schedule
  * another; one that comes due at once still runs in the same loop.
  */
@@ -18,11 +18,11 @@ namespace CProj {
         private int mLoopIndex;
 
         public void Schedule(Action action, float delay, string key = "") {
-            int frames = (int)Math.Round(delay * TimeHelper.GameIndex);
+            int frames = (int)Math.Round(delay * TimeHelper.FrameRate);
             mEntries.Add(new Entry { action = action, dueIndex = mLoopIndex + frames });
         }
 
-        public void OnLoginLoop(int loopIndex) {
+        public void OnLogicLoop(int loopIndex) {
             mLoopIndex = loopIndex;
             for (int i = 0; i < mEntries.Count; i++) {
                 Entry entry = mEntries[i];
