@@ -211,10 +211,10 @@ public class DBManager : MonoBehaviour
         // speed, trail length and a list of named weights. These are appended to AllWeightList in
         // file order, so a list index matches the entry's position in the file.
         TextAsset ta1 = Resources.Load("config/RoundWeight") as TextAsset;
-        JsonArray JsonRoundObject = SimpleJson.SimpleJson.DeserializeObject<JsonArray>(ta1.text);
-        for (int i = 0; i < JsonRoundObject.Count; i++)
+        JsonArray roundArray = SimpleJson.SimpleJson.DeserializeObject<JsonArray>(ta1.text);
+        for (int i = 0; i < roundArray.Count; i++)
         {
-            JsonObject roundobject = JsonRoundObject[i] as JsonObject;
+            JsonObject roundobject = roundArray[i] as JsonObject;
             RoundWeightList RoundList = new RoundWeightList();
             RoundList.Max = roundobject.GetFloat("最大");
             RoundList.Min = roundobject.GetFloat("最小");
@@ -242,40 +242,40 @@ public class DBManager : MonoBehaviour
         // Each cycle has start and end points, four anchor points, a spacing length and a ball
         // group giving start, end and radius per ball.
         TextAsset ta1 = Resources.Load("config/RoundIndex") as TextAsset;
-        JsonArray JsonRoundObject = SimpleJson.SimpleJson.DeserializeObject<JsonArray>(ta1.text);
+        JsonArray roundArray = SimpleJson.SimpleJson.DeserializeObject<JsonArray>(ta1.text);
 
-        for (int i = 0; i < JsonRoundObject.Count; i++)
+        for (int i = 0; i < roundArray.Count; i++)
         {
             InRound round = new InRound();
-            JsonObject jsonobject = JsonRoundObject[i] as JsonObject;
+            JsonObject jsonobject = roundArray[i] as JsonObject;
             round.randID = jsonobject.GetString("回合");
-            JsonArray cycleObject = jsonobject.GetJsonArray("回合配置");
-            for (int j = 0; j < cycleObject.Count; j++)
+            JsonArray cycleArray = jsonobject.GetJsonArray("回合配置");
+            for (int j = 0; j < cycleArray.Count; j++)
             {
-                JsonObject jsonArray = cycleObject[j] as JsonObject;
+                JsonObject cycleObject = cycleArray[j] as JsonObject;
                 InCycle cycle = new InCycle();
                 // Unlike InitCycleIndex, this loader reads no weight, score, width or height for
                 // these cycles, so those fields keep whatever value InCycle gives them by default.
-                cycle.cycleID = jsonArray.GetString("RoundID");
-                cycle.startPos = new Vector2(jsonArray.GetJsonObject("周期开始点").GetFloat("X"), jsonArray.GetJsonObject("周期开始点").GetFloat("Y"));
-                cycle.endPos = new Vector2(jsonArray.GetJsonObject("周期结束点").GetFloat("X"), jsonArray.GetJsonObject("周期结束点").GetFloat("Y"));
-                cycle.anchorStartPos0 = new Vector2(jsonArray.GetJsonObject("Start锚点0").GetFloat("X"), jsonArray.GetJsonObject("Start锚点0").GetFloat("Y"));
-                cycle.anchorStartPos1 = new Vector2(jsonArray.GetJsonObject("Start锚点1").GetFloat("X"), jsonArray.GetJsonObject("Start锚点1").GetFloat("Y"));
-                cycle.anchorEndPos0 = new Vector2(jsonArray.GetJsonObject("End锚点0").GetFloat("X"), jsonArray.GetJsonObject("End锚点0").GetFloat("Y"));
-                cycle.anchorEndPos1 = new Vector2(jsonArray.GetJsonObject("End锚点1").GetFloat("X"), jsonArray.GetJsonObject("End锚点1").GetFloat("Y"));
-                cycle.cycleLength = jsonArray.GetFloat("周期相隔长度");
-                JsonArray tempbooks = jsonArray.GetJsonArray("球组");
+                cycle.cycleID = cycleObject.GetString("RoundID");
+                cycle.startPos = new Vector2(cycleObject.GetJsonObject("周期开始点").GetFloat("X"), cycleObject.GetJsonObject("周期开始点").GetFloat("Y"));
+                cycle.endPos = new Vector2(cycleObject.GetJsonObject("周期结束点").GetFloat("X"), cycleObject.GetJsonObject("周期结束点").GetFloat("Y"));
+                cycle.anchorStartPos0 = new Vector2(cycleObject.GetJsonObject("Start锚点0").GetFloat("X"), cycleObject.GetJsonObject("Start锚点0").GetFloat("Y"));
+                cycle.anchorStartPos1 = new Vector2(cycleObject.GetJsonObject("Start锚点1").GetFloat("X"), cycleObject.GetJsonObject("Start锚点1").GetFloat("Y"));
+                cycle.anchorEndPos0 = new Vector2(cycleObject.GetJsonObject("End锚点0").GetFloat("X"), cycleObject.GetJsonObject("End锚点0").GetFloat("Y"));
+                cycle.anchorEndPos1 = new Vector2(cycleObject.GetJsonObject("End锚点1").GetFloat("X"), cycleObject.GetJsonObject("End锚点1").GetFloat("Y"));
+                cycle.cycleLength = cycleObject.GetFloat("周期相隔长度");
+                JsonArray balls = cycleObject.GetJsonArray("球组");
                 // Balls keep their file order in ballGroup.
-                for (int k = 0; k < tempbooks.Count; k++)
+                for (int k = 0; k < balls.Count; k++)
                 {
-                    JsonObject booksobject = tempbooks[k] as JsonObject;
-                    SpriteBall book = new SpriteBall();
-                    book.ballStart_X = booksobject.GetFloat("球体开始位置X");
-                    book.ballStart_Y = booksobject.GetFloat("球体开始位置Y");
-                    book.ballEnd_X = booksobject.GetFloat("球体结束位置X");
-                    book.ballEnd_Y = booksobject.GetFloat("球体结束位置Y");
-                    book.Radius = booksobject.GetFloat("球体半径");
-                    cycle.ballGroup.Add(book);
+                    JsonObject ballObject = balls[k] as JsonObject;
+                    SpriteBall ball = new SpriteBall();
+                    ball.ballStart_X = ballObject.GetFloat("球体开始位置X");
+                    ball.ballStart_Y = ballObject.GetFloat("球体开始位置Y");
+                    ball.ballEnd_X = ballObject.GetFloat("球体结束位置X");
+                    ball.ballEnd_Y = ballObject.GetFloat("球体结束位置Y");
+                    ball.Radius = ballObject.GetFloat("球体半径");
+                    cycle.ballGroup.Add(ball);
                 }
                 round.cycles.Add(cycle);
             }
@@ -289,36 +289,36 @@ public class DBManager : MonoBehaviour
         // index is zero-based while the file names start at 1. For example, index 3 with 休息区 reads
         // config/cycleIndex4 and stores its cycles under 休息区3.
         TextAsset ta1 = Resources.Load("config/cycleIndex" + (index + 1)) as TextAsset;
-        JsonArray JsonRoundObject = SimpleJson.SimpleJson.DeserializeObject<JsonArray>(ta1.text);
+        JsonArray cycleArray = SimpleJson.SimpleJson.DeserializeObject<JsonArray>(ta1.text);
         List<InCycle> temp = new List<InCycle>();
-        for (int j = 0; j < JsonRoundObject.Count; j++)
+        for (int j = 0; j < cycleArray.Count; j++)
         {
-            JsonObject jsonArray = JsonRoundObject[j] as JsonObject;
+            JsonObject cycleObject = cycleArray[j] as JsonObject;
             InCycle cycle = new InCycle();
-            cycle.cycleID = jsonArray.GetString("RoundID");
-            cycle.startPos = new Vector2(jsonArray.GetJsonObject("周期开始点").GetFloat("X"), jsonArray.GetJsonObject("周期开始点").GetFloat("Y"));
-            cycle.endPos = new Vector2(jsonArray.GetJsonObject("周期结束点").GetFloat("X"), jsonArray.GetJsonObject("周期结束点").GetFloat("Y"));
-            cycle.anchorStartPos0 = new Vector2(jsonArray.GetJsonObject("Start锚点0").GetFloat("X"), jsonArray.GetJsonObject("Start锚点0").GetFloat("Y"));
-            cycle.anchorStartPos1 = new Vector2(jsonArray.GetJsonObject("Start锚点1").GetFloat("X"), jsonArray.GetJsonObject("Start锚点1").GetFloat("Y"));
-            cycle.anchorEndPos0 = new Vector2(jsonArray.GetJsonObject("End锚点0").GetFloat("X"), jsonArray.GetJsonObject("End锚点0").GetFloat("Y"));
-            cycle.anchorEndPos1 = new Vector2(jsonArray.GetJsonObject("End锚点1").GetFloat("X"), jsonArray.GetJsonObject("End锚点1").GetFloat("Y"));
-            cycle.cycleLength = jsonArray.GetFloat("周期相隔长度");
-            cycle.cycleWeight = jsonArray.GetFloat("周期权重");
-            cycle.cycleScore = jsonArray.GetFloat("周期分数");
-            cycle.cycleWidth = jsonArray.GetFloat("周期宽度");
-            cycle.cycleHeight = jsonArray.GetFloat("周期长度");
+            cycle.cycleID = cycleObject.GetString("RoundID");
+            cycle.startPos = new Vector2(cycleObject.GetJsonObject("周期开始点").GetFloat("X"), cycleObject.GetJsonObject("周期开始点").GetFloat("Y"));
+            cycle.endPos = new Vector2(cycleObject.GetJsonObject("周期结束点").GetFloat("X"), cycleObject.GetJsonObject("周期结束点").GetFloat("Y"));
+            cycle.anchorStartPos0 = new Vector2(cycleObject.GetJsonObject("Start锚点0").GetFloat("X"), cycleObject.GetJsonObject("Start锚点0").GetFloat("Y"));
+            cycle.anchorStartPos1 = new Vector2(cycleObject.GetJsonObject("Start锚点1").GetFloat("X"), cycleObject.GetJsonObject("Start锚点1").GetFloat("Y"));
+            cycle.anchorEndPos0 = new Vector2(cycleObject.GetJsonObject("End锚点0").GetFloat("X"), cycleObject.GetJsonObject("End锚点0").GetFloat("Y"));
+            cycle.anchorEndPos1 = new Vector2(cycleObject.GetJsonObject("End锚点1").GetFloat("X"), cycleObject.GetJsonObject("End锚点1").GetFloat("Y"));
+            cycle.cycleLength = cycleObject.GetFloat("周期相隔长度");
+            cycle.cycleWeight = cycleObject.GetFloat("周期权重");
+            cycle.cycleScore = cycleObject.GetFloat("周期分数");
+            cycle.cycleWidth = cycleObject.GetFloat("周期宽度");
+            cycle.cycleHeight = cycleObject.GetFloat("周期长度");
 
-            JsonArray tempbooks = jsonArray.GetJsonArray("球组");
-            for (int k = 0; k < tempbooks.Count; k++)
+            JsonArray balls = cycleObject.GetJsonArray("球组");
+            for (int k = 0; k < balls.Count; k++)
             {
-                JsonObject booksobject = tempbooks[k] as JsonObject;
-                SpriteBall book = new SpriteBall();
-                book.ballStart_X = booksobject.GetFloat("球体开始位置X");
-                book.ballStart_Y = booksobject.GetFloat("球体开始位置Y");
-                book.ballEnd_X = booksobject.GetFloat("球体结束位置X");
-                book.ballEnd_Y = booksobject.GetFloat("球体结束位置Y");
-                book.Radius = booksobject.GetFloat("球体半径");
-                cycle.ballGroup.Add(book);
+                JsonObject ballObject = balls[k] as JsonObject;
+                SpriteBall ball = new SpriteBall();
+                ball.ballStart_X = ballObject.GetFloat("球体开始位置X");
+                ball.ballStart_Y = ballObject.GetFloat("球体开始位置Y");
+                ball.ballEnd_X = ballObject.GetFloat("球体结束位置X");
+                ball.ballEnd_Y = ballObject.GetFloat("球体结束位置Y");
+                ball.Radius = ballObject.GetFloat("球体半径");
+                cycle.ballGroup.Add(ball);
             }
             temp.Add(cycle);
         }

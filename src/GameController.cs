@@ -137,8 +137,8 @@ public class GameController : MonoBehaviour
 
     public void OpenStoryShow()
     {
-        var book = pm.OpenPanel<UIStoryShow>("UIStoryShow", "Prefab/UI/UIStoryShow");
-        book.Showing(mGameData.CurrentStoryIndex);
+        var story = pm.OpenPanel<UIStoryShow>("UIStoryShow", "Prefab/UI/UIStoryShow");
+        story.Showing(mGameData.CurrentStoryIndex);
     }
 
     public void CloseStoryShow()

@@ -153,9 +153,9 @@ public class ImageWWWTest : MonoBehaviour {
             var bytes = www.downloadHandler.data;
             // LoadImage resizes the texture to the decoded image, so these starting dimensions are
             // replaced.
-            var text2d = new Texture2D(128, 128);         //这里的图片大小没有太大影响
-            text2d.LoadImage(bytes);
-            LoopImageADS(text2d);
+            var texture = new Texture2D(128, 128);         //这里的图片大小没有太大影响
+            texture.LoadImage(bytes);
+            LoopImageADS(texture);
             // Downloads may finish out of order or fail, so each sprite keeps its own store URL.
             SpriteStoreUrls.Add(appstreUrls[ImagesUrls.IndexOf(Url)]);
             // Only successful downloads are counted; once the count reaches ImageCount the images

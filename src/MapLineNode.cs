@@ -70,7 +70,7 @@ public class MapLineNode : MonoBehaviour
     //定义数据
     float fill = -0.25f;
     float MaxFill = -0.25f;
-    float dicTemp;
+    float fillStep;
     [SerializeField]
     float fill_p = 3;
     public bool LineCombine;
@@ -494,15 +494,15 @@ public class MapLineNode : MonoBehaviour
             if (fill <= MaxFill)
             {
                 fill = MaxFill;
-                dicTemp = 0.025f;
+                fillStep = 0.025f;
                 Z_index_two = -0.5f;
             }
             else if (fill >= -MaxFill)
             {
-                dicTemp = -0.025f;
+                fillStep = -0.025f;
                 Z_index_two = 0.5f;
             }
-            fill += dicTemp;
+            fill += fillStep;
         }
         else if (Input.GetMouseButton(0))
         {
@@ -524,15 +524,15 @@ public class MapLineNode : MonoBehaviour
                 if (fill <= MaxFill)
                 {
                     fill = MaxFill;
-                    dicTemp = 0.025f;
+                    fillStep = 0.025f;
                     Z_index_two = -0.5f;
                 }
                 else if (fill >= -MaxFill)
                 {
-                    dicTemp = -0.025f;
+                    fillStep = -0.025f;
                     Z_index_two = 0.5f;
                 }
-                fill += dicTemp;
+                fill += fillStep;
             }
             else
             {

@@ -236,11 +236,11 @@ public class MapRoot : MonoBehaviour
 		for (int i = 0; i < weightList.Count; i++) {
 			weight += weightList [i].Weight;
 		}
-		float TwoWeight = UnityEngine.Random.Range (0, weight);
+		float randomWeight = UnityEngine.Random.Range (0, weight);
 		float WeightValue = 0;
 		for (int i = 0; i < weightList.Count; i++) {
 			WeightValue += weightList [i].Weight;
-			if (WeightValue >= TwoWeight) {
+			if (WeightValue >= randomWeight) {
 				CurrentStoryShowRound = weightList [i].RoundID;
 				return;
 			}
@@ -390,11 +390,11 @@ public class MapRoot : MonoBehaviour
 			weight += mGameData.AllWeight [k].weight;
 		}
 		
-		float TwoWeight = UnityEngine.Random.Range (0, weight);
+		float randomWeight = UnityEngine.Random.Range (0, weight);
 		float WeightValue = 0;
 		for (int k1 = 0; k1 < mGameData.AllWeight.Count; k1++) {
 			WeightValue += mGameData.AllWeight [k1].weight;
-			if (WeightValue >= TwoWeight) {
+			if (WeightValue >= randomWeight) {
 				switch (mGameData.AllWeight [k1].Name) {
 				case "难度大":
 					RandomBall ("难度2", Offset_X);
@@ -416,9 +416,9 @@ public class MapRoot : MonoBehaviour
 		
 		// Range on floats can return a fractional value, which matches no index and places no
 		// cycle.
-		float twoten = UnityEngine.Random.Range (0, mGameData.RandCycleGroup[mkey].Count);
+		float randomIndex = UnityEngine.Random.Range (0, mGameData.RandCycleGroup[mkey].Count);
 		for (int m1 = 0; m1 < mGameData.RandCycleGroup[mkey].Count; m1++) {
-			if (twoten == m1) {
+			if (randomIndex == m1) {
 				InCycle mcycle = mGameData.RandCycleGroup[mkey] [m1];
 				SetAnchorPoints (mcycle);
 				return;

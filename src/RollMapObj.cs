@@ -11,7 +11,7 @@ public class RollMapObj : MonoBehaviour
     Transform ColliderItem;
     public Transform LeftObj;
 
-    List<ColliderItem> ColliderList0;
+    List<ColliderItem> ColliderList;
 
     public float lifespan;
     float timer;
@@ -19,7 +19,7 @@ public class RollMapObj : MonoBehaviour
 
     void Awake()
     {
-        ColliderList0 = new List<ColliderItem>();
+        ColliderList = new List<ColliderItem>();
         rigg2d = GetComponent<Rigidbody2D>();
         ColliderItem = this.transform.Find("ColliderItem");
     }
@@ -36,7 +36,7 @@ public class RollMapObj : MonoBehaviour
                 {
                     if(points[i].y >= 2f)
                     {
-                        ColliderItem _tempCollider = GetBallInPoll();
+                        ColliderItem _tempCollider = GetColliderInPool();
                         if (_tempCollider == null)
                         {
                             Transform tempItemCollider = GameObject.Instantiate(ColliderItem, Vector3.zero, Quaternion.identity) as Transform;
@@ -46,7 +46,7 @@ public class RollMapObj : MonoBehaviour
                             // holds regardless of the parent.
                             tempItemCollider.position = points[i] + new Vector2(0,-0.5f) ;
                             _tempCollider = tempItemCollider.GetComponent<ColliderItem>();
-                            ColliderList0.Add(_tempCollider);
+                            ColliderList.Add(_tempCollider);
                         }
                         else
                         {
@@ -63,13 +63,13 @@ public class RollMapObj : MonoBehaviour
     /// Reuses the first collider whose Display flag is set; null means all are in use and a new one
     /// is made.
     /// </summary>
-    ColliderItem GetBallInPoll()
+    ColliderItem GetColliderInPool()
     {
-        for (int i = 0; i < ColliderList0.Count; i++)
+        for (int i = 0; i < ColliderList.Count; i++)
         {
-            if (ColliderList0[i].Display)
+            if (ColliderList[i].Display)
             {
-                return ColliderList0[i];
+                return ColliderList[i];
             }
         }
         return null;
@@ -89,11 +89,11 @@ public class RollMapObj : MonoBehaviour
 
     public void HideAllCollider()
     {
-        for (int i = 0; i < ColliderList0.Count; i++)
+        for (int i = 0; i < ColliderList.Count; i++)
         {
             // Parks colliders at (15, 15) instead of disabling them, so they can be picked up
             // again by the pool.
-            ColliderList0[i].transform.position = Vector2.one * 15;
+            ColliderList[i].transform.position = Vector2.one * 15;
         }
     }
 }

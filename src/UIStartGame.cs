@@ -387,10 +387,10 @@ public class UIStartGame : BaseView {
         // isshowScore blocks restart while a score display is busy. One of two ad types is chosen
         // at random, 50/50.
         if(!isshowScore){
-            int oops = UnityEngine.Random.Range(0, 2);
-            if (oops==0) {
+            int adChoice = UnityEngine.Random.Range(0, 2);
+            if (adChoice==0) {
                 UnityAdsAndAdmob._ins.callToShowAd(1);
-            } else if(oops == 1) {
+            } else if(adChoice == 1) {
                 UnityAdsAndAdmob._ins.callToShowAd(2);
             }
             ReliveBtn.gameObject.SetActive(false);

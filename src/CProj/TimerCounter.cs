@@ -17,9 +17,8 @@ namespace CProj {
 
         public void Log() {
             DateTime curTime = TimeHelper.GetCurrentTime();
-            var ms = curTime - orginTime;
-            var second = ms.TotalMilliseconds;
-            Debug.LogWarningFormat("Invoke:{0} 耗时:{1}毫秒", logTag, second);
+            var elapsed = curTime - orginTime;
+            Debug.LogWarningFormat("Invoke:{0} 耗时:{1}毫秒", logTag, elapsed.TotalMilliseconds);
         }
     }
 }
