@@ -163,38 +163,35 @@ public class DBManager : MonoBehaviour
         // Chinese at index 1.
         TextAsset ta1 = Resources.Load("config/Languages") as TextAsset;
         JsonObject JsonLanguagesObject = SimpleJson.SimpleJson.DeserializeObject<JsonObject>(ta1.text);
-        JsonObject ColtureObject = JsonLanguagesObject;
 
-        JsonObject EN_Object = ColtureObject.GetJsonObject("EN");
+        JsonObject EN_Object = JsonLanguagesObject.GetJsonObject("EN");
         List<string> tempEN_list = new List<string>();
 
-        JsonObject CN_Object = ColtureObject.GetJsonObject("CN");
+        JsonObject CN_Object = JsonLanguagesObject.GetJsonObject("CN");
         List<string> tempCN_list = new List<string>();
         // Positions in the list follow the order of these appends: besides the ones noted below, 5
         // is WELLDone, 6 is NewRecord and 7 is Continue.
         for (int i = 0; i < EN_Object.Count; i++)
         {
-            JsonObject languageSel = EN_Object;
-            tempEN_list.Add(languageSel.GetString("TotalScore"));
-            tempEN_list.Add(languageSel.GetString("Music"));
-            tempEN_list.Add(languageSel.GetString("Language"));
-            tempEN_list.Add(languageSel.GetString("Chinese"));
-            tempEN_list.Add(languageSel.GetString("English"));
-            tempEN_list.Add(languageSel.GetString("WELLDone"));
-            tempEN_list.Add(languageSel.GetString("NewRecord"));
-            tempEN_list.Add(languageSel.GetString("Continue"));
+            tempEN_list.Add(EN_Object.GetString("TotalScore"));
+            tempEN_list.Add(EN_Object.GetString("Music"));
+            tempEN_list.Add(EN_Object.GetString("Language"));
+            tempEN_list.Add(EN_Object.GetString("Chinese"));
+            tempEN_list.Add(EN_Object.GetString("English"));
+            tempEN_list.Add(EN_Object.GetString("WELLDone"));
+            tempEN_list.Add(EN_Object.GetString("NewRecord"));
+            tempEN_list.Add(EN_Object.GetString("Continue"));
         }
         for (int i = 0; i < CN_Object.Count; i++)
         {
-            JsonObject languageSel = CN_Object;
-            tempCN_list.Add(languageSel.GetString("TotalScore"));
-            tempCN_list.Add(languageSel.GetString("Music"));
-            tempCN_list.Add(languageSel.GetString("Language"));
-            tempCN_list.Add(languageSel.GetString("Chinese"));
-            tempCN_list.Add(languageSel.GetString("English"));
-            tempCN_list.Add(languageSel.GetString("WELLDone"));
-            tempCN_list.Add(languageSel.GetString("NewRecord"));
-            tempCN_list.Add(languageSel.GetString("Continue"));
+            tempCN_list.Add(CN_Object.GetString("TotalScore"));
+            tempCN_list.Add(CN_Object.GetString("Music"));
+            tempCN_list.Add(CN_Object.GetString("Language"));
+            tempCN_list.Add(CN_Object.GetString("Chinese"));
+            tempCN_list.Add(CN_Object.GetString("English"));
+            tempCN_list.Add(CN_Object.GetString("WELLDone"));
+            tempCN_list.Add(CN_Object.GetString("NewRecord"));
+            tempCN_list.Add(CN_Object.GetString("Continue"));
         }
         // 0 totalscore, 1是music，2是 Language 3是 Chinese 4是 English
 

@@ -24,7 +24,7 @@ public class FireFlyObjPool : MonoBehaviour {
         // then resets localPosition, so startPos acts as a position local to the pool.
         if (temp == null)
         {
-            GameObject FFlyObj = Instantiate(fireFlyPerfs, startPos, Quaternion.identity) as GameObject;
+            GameObject FFlyObj = Instantiate(fireFlyPerfs, startPos, Quaternion.identity);
             FFlyObj.transform.parent = this.transform;
             FFlyObj.transform.localScale = Vector3.one;
             temp = FFlyObj.GetComponent<FireFlyObj>();

@@ -368,9 +368,7 @@ public class MapLineNode : MonoBehaviour
     {
         lineLength = height;
         amplitude = _amplitude;
-        float tempH = 0;
-        tempH = (Mathf.Asin(1.0f) / (43.96f * lineLength));
-        groudMaxFill = tempH;
+        groudMaxFill = Mathf.Asin(1.0f) / (43.96f * lineLength);
     }
 
     /// <summary>

@@ -219,8 +219,8 @@ public class NormalBall : MonoBehaviour
         // position relative to MapLineNode, one set per line.
         GameController._instance.mLogicScheduler.Schedule(()=> {
             _BallEffect.SetActive(true);
-            GameController._instance.mapRoot.fireFlyObjPool.CreateFireFlys((Vector2)(anim.transform.position - GameController._instance.mapRoot.MapLineNode.transform.position), lineOnetran);
-            GameController._instance.mapRoot.fireFlyObjPool.CreateFireFlys((Vector2)(anim.transform.position - GameController._instance.mapRoot.MapLineNode.transform.position), lineTwotran);
+            GameController._instance.mapRoot.fireFlyObjPool.CreateFireFlys(anim.transform.position - GameController._instance.mapRoot.MapLineNode.transform.position, lineOnetran);
+            GameController._instance.mapRoot.fireFlyObjPool.CreateFireFlys(anim.transform.position - GameController._instance.mapRoot.MapLineNode.transform.position, lineTwotran);
         }, 0.45f, string.Empty);
     }
 

@@ -39,7 +39,7 @@ public class RollMapObj : MonoBehaviour
                         ColliderItem _tempCollider = GetColliderInPool();
                         if (_tempCollider == null)
                         {
-                            Transform tempItemCollider = GameObject.Instantiate(ColliderItem, Vector3.zero, Quaternion.identity) as Transform;
+                            Transform tempItemCollider = GameObject.Instantiate(ColliderItem, Vector3.zero, Quaternion.identity);
                             tempItemCollider.parent = this.transform;
                             tempItemCollider.localPosition = Vector3.zero;
                             // World position is set after parenting, so the 0.5 downward offset

@@ -78,7 +78,7 @@ public class SpawnBall : MonoBehaviour
             movingBall mBall = GetmovingBallInPoll();
             if (mBall == null)
             {
-                GameObject BallInstan = Instantiate(MoveBallPerfabs, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject BallInstan = Instantiate(MoveBallPerfabs, Vector3.zero, Quaternion.identity);
                 BallInstan.transform.parent = transform;
                 BallInstan.transform.localPosition = Vector3.zero;
                 BallInstan.transform.localScale = Vector3.one;
@@ -99,7 +99,7 @@ public class SpawnBall : MonoBehaviour
             NormalBall mBall = GetBallInPoll();
             if (mBall == null)
             {
-                GameObject BallInstan = Instantiate(BallPerfabs, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject BallInstan = Instantiate(BallPerfabs, Vector3.zero, Quaternion.identity);
                 BallInstan.transform.parent = transform;
                 BallInstan.transform.localPosition = Vector3.zero;
                 BallInstan.transform.localScale = Vector3.one;

@@ -252,10 +252,9 @@ public class WindowSwitch:MonoBehaviour
     /// </summary>
     public void CloseSomePanel(int count = 2)
     {
-        int cpunt = count;
-        while (cpunt > 0)
+        while (count > 0)
         {
-            cpunt--;
+            count--;
             if (curPanel == null)
             {
                 break;
