@@ -463,9 +463,9 @@ public class MapLineNode : MonoBehaviour
                 return;
             }
 
-            // Scaled by 60 so one frame at 60 fps advances CurrentLineSpeed units; the same value
-            // is the score and the X position.
-            mTimeCount += Time.smoothDeltaTime * 60 * CurrentLineSpeed;
+            // Scaled by the frame rate so one frame at that rate advances CurrentLineSpeed units;
+            // the same value is the score and the X position.
+            mTimeCount += Time.smoothDeltaTime * CProj.TimeHelper.FrameRate * CurrentLineSpeed;
 
             mGameData.CurrentScore = (int)mTimeCount;
             // Two calls share one state: the -6 tilt fires at 700, and the 6 call can only act

@@ -37,10 +37,10 @@ public class SpawnBall : MonoBehaviour
  
         for (int i = 0; i < ballGroup.Count; i++)
         {
-            SpriteBall newBallGroup = ballGroup[i];
+            SpriteBall ballEntry = ballGroup[i];
             NormalBall mBall = null;
             // An entry whose start equals its end is static; any difference makes a moving ball.
-            if (newBallGroup.ballStart_X == newBallGroup.ballEnd_X && newBallGroup.ballStart_Y == newBallGroup.ballEnd_Y)
+            if (ballEntry.ballStart_X == ballEntry.ballEnd_X && ballEntry.ballStart_Y == ballEntry.ballEnd_Y)
             {
                 if (mBall == null)
                 {
@@ -57,14 +57,14 @@ public class SpawnBall : MonoBehaviour
                 }
             }
 
-            mBall.Pos_x = newBallGroup.ballStart_X + Offset_X;
+            mBall.Pos_x = ballEntry.ballStart_X + Offset_X;
             // Start and end get the same shifts, Offset_X on x and a fixed 6 on y, so a start of
             // (3, 1) with Offset_X 20 becomes (23, 7).
-            mBall.Pos_y = newBallGroup.ballStart_Y + 6f;
+            mBall.Pos_y = ballEntry.ballStart_Y + 6f;
 
-            mBall.EndPos_x = newBallGroup.ballEnd_X + Offset_X;
-            mBall.EndPos_y = newBallGroup.ballEnd_Y + 6f;
-            mBall.Radius = newBallGroup.Radius;
+            mBall.EndPos_x = ballEntry.ballEnd_X + Offset_X;
+            mBall.EndPos_y = ballEntry.ballEnd_Y + 6f;
+            mBall.Radius = ballEntry.Radius;
            
             // Called last because initBall reads the position and Radius set above.
             mBall.initBall(SomeCheckPos[0], SomeCheckPos[1], SomeCheckPos[2]);
