@@ -8,7 +8,7 @@ using Xunit;
 public class ComponentTests
 {
     [Fact]
-    public void Job19_The_event_monitor_adds_once_replaces_dispatches_invokes_and_removes()
+    public void The_event_monitor_adds_once_replaces_dispatches_invokes_and_removes()
     {
         Game.Boot(english: false);
         var monitor = GameController._instance.eventManager;
@@ -46,7 +46,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job20_Effects_hide_themselves_report_their_animation_and_carry_fireflies()
+    public void Effects_hide_themselves_report_their_animation_and_carry_fireflies()
     {
         Game.Reset();
         var auto = new GameObject("auto");
@@ -108,7 +108,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job21_Rendering_helpers_set_up_and_remove_buffers_blit_label_and_time()
+    public void Rendering_helpers_set_up_and_remove_buffers_blit_label_and_time()
     {
         Game.Reset();
         var cameraObject = new GameObject("camera") { tag = "MainCamera" };

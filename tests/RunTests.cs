@@ -10,7 +10,7 @@ public class RunTests
     static Transform LineTwo { get { return Game.Lines.LineObj1; } }
 
     [Fact]
-    public void Job06_A_run_counts_the_distance_swings_the_lines_spawns_balls_and_grows_the_trails()
+    public void A_run_counts_the_distance_swings_the_lines_spawns_balls_and_grows_the_trails()
     {
         Game.Boot();
         Game.StartRun();
@@ -60,7 +60,7 @@ public class RunTests
     }
 
     [Fact]
-    public void Job07_At_300_rest_cycles_come_with_a_distance_sign_and_passing_it_changes_the_colours()
+    public void At_300_rest_cycles_come_with_a_distance_sign_and_passing_it_changes_the_colours()
     {
         Game.Boot();
         Game.StartRun();
@@ -76,7 +76,7 @@ public class RunTests
     }
 
     [Fact]
-    public void Job08_Game_over_sends_the_score_saves_the_record_and_shows_a_proverb()
+    public void Game_over_sends_the_score_saves_the_record_and_shows_a_proverb()
     {
         Game.Boot();
         string output = Game.Capture(Game.RunToGameOver);
@@ -111,7 +111,7 @@ public class RunTests
     }
 
     [Fact]
-    public void Job09_The_first_revive_is_free_and_shields_the_line_for_a_while()
+    public void The_first_revive_is_free_and_shields_the_line_for_a_while()
     {
         Game.Boot();
         Game.RunToGameOver();
@@ -127,7 +127,7 @@ public class RunTests
     }
 
     [Fact]
-    public void Job10_Restart_resets_the_map_and_shows_the_start_screen_with_an_ad()
+    public void Restart_resets_the_map_and_shows_the_start_screen_with_an_ad()
     {
         Game.Boot(english: false, setup: Game.Returning, seed: 4);
         Game.StartRun();
@@ -151,7 +151,7 @@ public class RunTests
     }
 
     [Fact]
-    public void Job12_The_first_story_shows_at_97_and_the_next_at_the_chosen_sign()
+    public void The_first_story_shows_at_97_and_the_next_at_the_chosen_sign()
     {
         Game.Boot();
         string output = Game.Capture(() =>

@@ -11,7 +11,7 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void Job01_Loading_climbs_the_slider_then_starts_Main_after_the_fade()
+    public void Loading_climbs_the_slider_then_starts_Main_after_the_fade()
     {
         Game.Reset();
         PlayerPrefs.DeleteAll();
@@ -32,7 +32,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job02_Config_loads_every_table_and_starts_the_story_at_one()
+    public void Config_loads_every_table_and_starts_the_story_at_one()
     {
         Game.Boot(english: false);
         Assert.Equal(5, mGameData.AutoRandGroup[0].cycles.Count);
@@ -58,7 +58,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job03_Boot_opens_the_start_screen_loads_the_best_score_and_chains_music()
+    public void Boot_opens_the_start_screen_loads_the_best_score_and_chains_music()
     {
         Game.Boot(english: false, setup: () => PlayerPrefs.SetFloat("TotalScore ", 123));
         Assert.Equal(60, Application.targetFrameRate);
@@ -81,7 +81,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job04_First_launch_shows_the_language_picker_and_each_choice_sets_the_texts()
+    public void First_launch_shows_the_language_picker_and_each_choice_sets_the_texts()
     {
         Game.Boot(english: false);
         Assert.True(Game.Active(Game.UI + "/FirstLanguage"));
@@ -108,7 +108,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job05_A_later_launch_shows_the_saved_language_best_score_and_story_count()
+    public void A_later_launch_shows_the_saved_language_best_score_and_story_count()
     {
         Game.Boot(english: false, setup: () =>
         {
@@ -128,7 +128,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job14_Ads_bridge_starts_analytics_from_the_host_keys_and_reaches_the_activity_in_a_first_session()
+    public void Ads_bridge_starts_analytics_from_the_host_keys_and_reaches_the_activity_in_a_first_session()
     {
         string first = Game.Capture(() =>
         {
@@ -151,7 +151,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job16_Best_score_and_story_survive_a_restart_of_the_player()
+    public void Best_score_and_story_survive_a_restart_of_the_player()
     {
         string prefs = Path.Combine(Path.GetTempPath(), "game-save-" + Environment.ProcessId + ".json");
         File.Delete(prefs);
@@ -187,7 +187,7 @@ public class StartTests
     }
 
     [Fact]
-    public void Job17_Screen_adaptation_classifies_resolutions_and_sets_the_scaler_and_cameras()
+    public void Screen_adaptation_classifies_resolutions_and_sets_the_scaler_and_cameras()
     {
         (int w, int h, ResolutionType type, bool phone, bool layout768)[] cases =
         {

@@ -15,7 +15,7 @@ public class UiTests
     const string Book = "UI_Canvas/UI/UIBookShop";
 
     [Fact]
-    public void Job11_Settings_open_and_close_switch_music_and_change_the_language()
+    public void Settings_open_and_close_switch_music_and_change_the_language()
     {
         Game.Boot(english: false, setup: Game.Returning);
         string output = Game.Capture(() => Game.Click(Game.UI + "/StartScene/BtnGroup/Button (1)"));
@@ -60,7 +60,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Job13_The_book_shows_unlocked_stories_pages_by_swipes_and_closes_to_the_start_screen()
+    public void The_book_shows_unlocked_stories_pages_by_swipes_and_closes_to_the_start_screen()
     {
         Game.Boot(english: false, setup: () => { Game.Returning(); PlayerPrefs.SetString("PlayerStoryIndex", "StoryID_3"); });
         string output = Game.Capture(() => Game.Click(Game.UI + "/StartScene/BtnGroup/Button (2)"));
@@ -101,7 +101,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Job15_The_push_ad_list_and_images_come_from_the_ad_server_cycle_and_open_the_store()
+    public void The_push_ad_list_and_images_come_from_the_ad_server_cycle_and_open_the_store()
     {
         using var server = new AdServer();
         Environment.SetEnvironmentVariable("AD_HOST_MAP", "ads.example=" + server.Url);
@@ -188,7 +188,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Job18_The_panel_stack_opens_by_type_closes_current_all_or_some_and_pre_opens()
+    public void The_panel_stack_opens_by_type_closes_current_all_or_some_and_pre_opens()
     {
         const string Story = "UI_Canvas/UI/UIStoryShow";
         Game.Boot(english: false, setup: Game.Returning);
